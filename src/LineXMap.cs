@@ -87,6 +87,7 @@ public class LineXMap
 
     public void Refresh()
     {
+        createIndex++;
         _tryCount = 0;
         isSucc = false;
         GenerateLevelData();

@@ -5,7 +5,9 @@ using LitJson;
 
 public class RankViewScript : MonoBehaviour
 {
-    public static string GetRankUrl = "http://203.0.113.10:3334/xline/getRank";
+    // The rank server's address: XLINE_RANK_SERVER, else the address that the game was written with.
+    public static string RankServer = Environment.GetEnvironmentVariable("XLINE_RANK_SERVER") ?? "http://203.0.113.10:3334";
+    public static string GetRankUrl => RankServer + "/xline/getRank";
 
     private Text scoreRankTextComp;
     private bool _hasInit;

@@ -53,7 +53,7 @@ public class UpRankScoreScript : MonoBehaviour
         PlayerPrefs.SetString("myName",name);
 
         string sign = GetMd5(name+upcurScore+"YOUR_RANK_SIGN_SALT");
-        string url = "http://203.0.113.10:3334/xline/upRank/"+Uri.EscapeDataString(name)+"/"+upcurScore+"/"+sign;
+        string url = RankViewScript.RankServer + "/xline/upRank/"+Uri.EscapeDataString(name)+"/"+upcurScore+"/"+sign;
         VP.HttpApi.ins.GetRequest2(url,onUpRankRequest);
 
     }
