@@ -495,11 +495,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -509,7 +505,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         volatile bool done;
 
