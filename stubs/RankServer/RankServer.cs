@@ -14,8 +14,9 @@ public static class RankServer
 {
     public static void Main(string[] args)
     {
-        Start(args.Length > 0 ? int.Parse(args[0]) : 3334);
-        Console.WriteLine("rank server on 127.0.0.1:" + (args.Length > 0 ? args[0] : "3334"));
+        int port = args.Length > 0 ? int.Parse(args[0]) : 3334;
+        Start(port);
+        Console.WriteLine("rank server on 127.0.0.1:" + port);
         Thread.Sleep(Timeout.Infinite);
     }
 
