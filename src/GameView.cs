@@ -24,6 +24,7 @@ public class GameView : MonoBehaviour
 
     private Vector3 startPos = new Vector3(368f,-219f,0);
     private Vector2 toPos = new Vector2(368f,-209f);
+    private Tweener scoreChangeTween;
 
     // Start is called before the first frame update
     void Start()
@@ -51,7 +52,9 @@ public class GameView : MonoBehaviour
         scoreChangeTextComp.text = "+"+score;
         RectTransform rtf = scoreChangeText.transform as RectTransform;
         rtf.anchoredPosition = startPos;
-        DOTween.To(()=> rtf.anchoredPosition, x=> rtf.anchoredPosition = x, toPos, 1).onComplete=()=>{
+        scoreChangeTween?.Kill();
+        scoreChangeTween = DOTween.To(()=> rtf.anchoredPosition, x=> rtf.anchoredPosition = x, toPos, 1);
+        scoreChangeTween.onComplete=()=>{
             scoreChangeText.SetActive(false);
         };
         scoreChangeText.SetActive(true);
@@ -62,7 +65,9 @@ public class GameView : MonoBehaviour
         scoreChangeTextComp.text = "-"+score;
         RectTransform rtf = scoreChangeText.transform as RectTransform;
         rtf.anchoredPosition = startPos;
-        DOTween.To(()=> rtf.anchoredPosition, x=> rtf.anchoredPosition = x, toPos, 1).onComplete=()=>{
+        scoreChangeTween?.Kill();
+        scoreChangeTween = DOTween.To(()=> rtf.anchoredPosition, x=> rtf.anchoredPosition = x, toPos, 1);
+        scoreChangeTween.onComplete=()=>{
             scoreChangeText.SetActive(false);
         };
         scoreChangeText.SetActive(true);

@@ -235,7 +235,8 @@ public class LineXMap
         return new Vector3
         {
             x = vec.x - size / 2f,
-            y = vec.y - size / 2f
+            y = vec.y - size / 2f,
+            z = vec.z
         };
     }
     //绘制格子

@@ -168,6 +168,8 @@ public class MainGameLogic : MonoBehaviour
     {
         StartCoroutine(DelayInvoke(() =>
                 {
+                    if (GameTimeMgr.ins.timerRuning == false)
+                        return;
                     this.currentScore += this.levelData.addScore;
                     GameEventMgr.ins.DispatchEvent(GameEvents.ADD_SCORE, this.levelData.addScore);
                     GameTimeMgr.ins.AddCountDown(this.levelData.addTime);

@@ -1,5 +1,6 @@
 // Stand-in for DOTween (not served on NuGet): the members that the game's scripts call. A tween moves its value
-// from where it is to the end value over that much game time, frame by frame, then calls onComplete. Not DOTween's code.
+// from where it is to the end value over that much game time, frame by frame, then calls onComplete; a killed tween
+// stops where it is and does not complete. Not DOTween's code.
 using System.Collections;
 using UnityEngine;
 
@@ -14,6 +15,12 @@ namespace DG.Tweening
     public class Tweener
     {
         public TweenCallback onComplete;
+        internal bool killed;
+
+        public void Kill()
+        {
+            killed = true;
+        }
     }
 
     public static class DOTween
@@ -37,6 +44,7 @@ namespace DG.Tweening
             for (float elapsed = 0; elapsed < duration;)
             {
                 yield return null;
+                if (tween.killed) yield break;
                 elapsed += Time.deltaTime;
                 float k = Mathf.Min(elapsed / duration, 1);
                 setter(new Vector2(from.x + (to.x - from.x) * k, from.y + (to.y - from.y) * k));
