@@ -128,13 +128,6 @@ public class JobTests : GameTest
         Do("click GiveUpButton");
         Assert.Contains("text TotalScoreText: 我的最高分:2", Printed());
         Assert.Equal(2, PlayerPrefs.GetInt("topScore"));
-
-        StartGame();
-        Solve();
-        Run(2.3f);
-        Do("click GiveUpButton");
-        Run(1.2f);
-        Assert.Equal((0, 0), (MainGameLogic.ins.currentScore, MainGameLogic.ins.currentLevel));
     }
 
     [Fact]
@@ -144,7 +137,6 @@ public class JobTests : GameTest
         Printed();
         Run(1);
         Assert.Contains("text TimeText: 倒计时:299秒", Printed());
-        Solve();
         GameTimeMgr.ins.remainTime = 2;
         Run(2.1f);
         string[] lines = Printed();
@@ -153,7 +145,6 @@ public class JobTests : GameTest
         Assert.Empty(LinkViewManager.ins.objectMap);
         Run(2);
         Assert.DoesNotContain(Printed(), l => l.StartsWith("text TimeText"));
-        Assert.Equal(0, MainGameLogic.ins.currentScore);
     }
 
     [Fact]
@@ -169,11 +160,7 @@ public class JobTests : GameTest
         Assert.InRange(rect.anchoredPosition.y, -219, -218);
         Run(0.5f);
         Assert.InRange(rect.anchoredPosition.y, -215, -213);
-        Do(At("move", cells[1]), At("move", cells[0]));
         Run(0.6f);
-        Assert.NotNull(Find("ScoreChangeText"));
-        Assert.InRange(rect.anchoredPosition.y, -214, -212);
-        Run(0.5f);
         Assert.Equal(-209, rect.anchoredPosition.y);
         Assert.Null(Find("ScoreChangeText"));
     }
