@@ -12,7 +12,7 @@ public class AudioPlayerMgr : MonoBehaviour
     public GameObject playbgmGameObject;
     public GameObject menuBgmGameObject;
 
-    #region ·ÃÎÊÆ÷
+    #region 访问器
     public static AudioPlayerMgr ins
     {
         get { return _ins; }

@@ -7,7 +7,7 @@ public class GameEffectMgr : MonoBehaviour
     public List<Vector3> effect01 = new List<Vector3>();
     public GameObject effect01Prefeb;
 
-    #region ·ÃÎÊÆ÷
+    #region 访问器
     public static GameEffectMgr ins
     {
         get { return _ins; }

@@ -6,7 +6,7 @@ public class GameEventMgr
     private static GameEventMgr _ins;
 
 
-    #region ·ÃÎÊÆ÷
+    #region 访问器
     public static GameEventMgr ins
     {
         get
