@@ -22,7 +22,6 @@ public class DrawLineX : ImmediateModeShapeDrawer {
 	}
 
 	public void InitWinSizeAndLineCount(int size,int lineCount){
-		Camera mainCamera = Camera.main;
 		targetOrthographicSize =  size+3;
 		xmap.Init(size,lineCount);
 		mapLink.Init(xmap);

@@ -92,8 +92,6 @@ public class LineXMapLink
                         //ngrid将之前的节点全部反转
                         bool ngridNextNull = ngrid.pLinkNext == null;
                         bool curGridNextNull = currentGrid.pLinkNext == null;
-                        bool ngridPreNull = ngrid.pLinkPre == null;
-                        bool curGridPreNull = currentGrid.pLinkPre == null;
                         //相同
                         if (ngridNextNull == curGridNextNull)
                         {

@@ -9,9 +9,9 @@ public class SM_randomRotation : MonoBehaviour
 
 	private void Start()
 	{
-		float x = Random.Range(0f - rotationMaxX, rotationMaxX);
-		float y = Random.Range(0f - rotationMaxY, rotationMaxY);
-		float z = Random.Range(0f - rotationMaxZ, rotationMaxZ);
-		base.transform.Rotate(x, y, z);
+		float x = Random.Range(-rotationMaxX, rotationMaxX);
+		float y = Random.Range(-rotationMaxY, rotationMaxY);
+		float z = Random.Range(-rotationMaxZ, rotationMaxZ);
+		transform.Rotate(x, y, z);
 	}
 }
