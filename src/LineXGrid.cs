@@ -90,37 +90,37 @@ public class LineXGrid
     //检测是否是单一节点
     public bool CheckIsSingle()
     {
-        int rightCount = 0;
+        int freeCount = 0;
         if (gridUp != null && gridUp.pickFlag == false)
         {
-            rightCount++;
+            freeCount++;
         }
         if (gridDown != null && gridDown.pickFlag == false)
         {
-            rightCount++;
-            if (rightCount > 1)
+            freeCount++;
+            if (freeCount > 1)
             {
                 return false;
             }
         }
         if (gridLeft != null && gridLeft.pickFlag == false)
         {
-            rightCount++;
-            if (rightCount > 1)
+            freeCount++;
+            if (freeCount > 1)
             {
                 return false;
             }
         }
         if (gridRight != null && gridRight.pickFlag == false)
         {
-            rightCount++;
-            if (rightCount > 1)
+            freeCount++;
+            if (freeCount > 1)
             {
                 return false;
             }
         }
 
-        if (rightCount == 1)
+        if (freeCount == 1)
         {
             return true;
         }

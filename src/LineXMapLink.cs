@@ -99,31 +99,31 @@ public class LineXMapLink
                             currentGrid.pLinkNext = ngrid;
                             LineXGrid p = ngrid.pLinkPre;
                             ngrid.pLinkPre = currentGrid;
-                            ArrayList _arr = null;
+                            ArrayList preGrids = null;
                             while (p != null)
                             {
-                                if (_arr == null)
+                                if (preGrids == null)
                                 {
-                                    _arr = new ArrayList();
+                                    preGrids = new ArrayList();
                                 }
-                                _arr.Add(p);
+                                preGrids.Add(p);
                                 p = p.pLinkPre;
                             }
-                            if (_arr.Count > 0)
+                            if (preGrids.Count > 0)
                             {
                                 //所有点反向
-                                for (int i = 0, count = _arr.Count - 1; i < count; i++)
+                                for (int i = 0, count = preGrids.Count - 1; i < count; i++)
                                 {
-                                    LineXGrid g = (LineXGrid)_arr[i];
-                                    LineXGrid _g = (LineXGrid)_arr[i + 1];
-                                    g.pLinkNext = _g;
-                                    _g.pLinkPre = g;
+                                    LineXGrid g = (LineXGrid)preGrids[i];
+                                    LineXGrid gNext = (LineXGrid)preGrids[i + 1];
+                                    g.pLinkNext = gNext;
+                                    gNext.pLinkPre = g;
                                 }
-                                LineXGrid g0 = (LineXGrid)_arr[0];
+                                LineXGrid g0 = (LineXGrid)preGrids[0];
                                 ngrid.pLinkNext = g0;
                                 g0.pLinkPre = ngrid;
-                                LineXGrid g_1 = (LineXGrid)_arr[_arr.Count - 1];
-                                g_1.pLinkNext = null;
+                                LineXGrid gLast = (LineXGrid)preGrids[preGrids.Count - 1];
+                                gLast.pLinkNext = null;
                             }
                             AudioPlayerMgr.ins.PlayLinkSound();
                             CheckComplete();
@@ -220,20 +220,20 @@ public class LineXMapLink
             int cost = 0;
             while (tc.pLinkNext != null)
             {
-                LineXGrid _tc = tc.pLinkNext;
-                if (_tc.pLinkPre != null)
-                    _tc.pLinkPre = null;
+                LineXGrid next = tc.pLinkNext;
+                if (next.pLinkPre != null)
+                    next.pLinkPre = null;
                 tc.pLinkNext = null;
-                tc = _tc;
+                tc = next;
                 cost++;
             }
             while (tc.pLinkPre != null)
             {
-                LineXGrid __tc = tc.pLinkPre;
-                if (__tc.pLinkNext != null)
-                    __tc.pLinkNext = null;
+                LineXGrid pre = tc.pLinkPre;
+                if (pre.pLinkNext != null)
+                    pre.pLinkNext = null;
                 tc.pLinkPre = null;
-                tc = __tc;
+                tc = pre;
                 cost++;
             }
             if (cost > 0)

@@ -132,10 +132,10 @@ public class LinkViewManager : MonoBehaviour
     void CheckCreateLinkToRight(LineXGrid tempGrid)
     {
         string key = tempGrid.xIndex + "_" + tempGrid.yIndex;
-        bool temp = tempGrid.GetIsLinkToRight();
+        bool isLinked = tempGrid.GetIsLinkToRight();
         GameObject go = null;
         rightLinkMap.TryGetValue(key, out go);
-        if (temp == true)
+        if (isLinked == true)
         {
             if (go == null)
             {
@@ -165,10 +165,10 @@ public class LinkViewManager : MonoBehaviour
     void CheckCreateLinkToDown(LineXGrid tempGrid)
     {
         string key = tempGrid.xIndex + "_" + tempGrid.yIndex;
-        bool temp = tempGrid.GetIsLinkToDown();
+        bool isLinked = tempGrid.GetIsLinkToDown();
         GameObject go = null;
         downLinkMap.TryGetValue(key, out go);
-        if (temp == true)
+        if (isLinked == true)
         {
             if (go == null)
             {
