@@ -198,11 +198,3 @@ namespace UnityEngine.Rendering
         BeforeImageEffects
     }
 }
-
-namespace UnityEngine.Profiling
-{
-    /// <summary>Named by a using in the game's code; nothing of it is called.</summary>
-    public static class Profiler
-    {
-    }
-}
