@@ -13,7 +13,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J1_TitleScreenShowsTheSavedTopScore()
+    public void TitleScreenShowsTheSavedTopScore()
     {
         string[] lines = Printed();
         Assert.Contains("text TotalScoreText: 我的最高分:0", lines);
@@ -27,7 +27,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J2_StartButtonOpensLevelOne()
+    public void StartButtonOpensLevelOne()
     {
         Printed();
         StartGame();
@@ -44,7 +44,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J3_DraggingLinksCellsAndSteppingBackOrPressingAnEndUnlinks()
+    public void DraggingLinksCellsAndSteppingBackOrPressingAnEndUnlinks()
     {
         StartGame();
         LineXGrid[] cells = Line(Starts()[0]);
@@ -70,7 +70,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J4_FinishingALevelScoresAndOpensTheNext()
+    public void FinishingALevelScoresAndOpensTheNext()
     {
         StartGame();
         int before = GameTimeMgr.ins.remainTime;
@@ -97,7 +97,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J5_RefreshShowsANewBoardOfTheSameSize()
+    public void RefreshShowsANewBoardOfTheSameSize()
     {
         StartGame();
         GameObject[] before = LinkViewManager.ins.objectMap.Values.ToArray();
@@ -112,7 +112,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J6_GivingUpEndsTheGameAndSavesOnlyABeatenTopScore()
+    public void GivingUpEndsTheGameAndSavesOnlyABeatenTopScore()
     {
         StartGame();
         FinishLevel();
@@ -131,7 +131,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J7_CountdownTicksAndEndsTheGameAtZero()
+    public void CountdownTicksAndEndsTheGameAtZero()
     {
         StartGame();
         Printed();
@@ -148,7 +148,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J10_ScoreChangeTextRisesOverASecondThenHides()
+    public void ScoreChangeTextRisesOverASecondThenHides()
     {
         StartGame();
         LineXGrid[] cells = Line(Starts()[0]);
@@ -166,7 +166,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J11_ButtonsSoundAndTheMusicFollowsTheView()
+    public void ButtonsSoundAndTheMusicFollowsTheView()
     {
         Assert.Null(Find("GameBGM"));
         Printed();
@@ -185,7 +185,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void J12_EffectPartsActWhereTheSceneUsesThem()
+    public void EffectPartsActWhereTheSceneUsesThem()
     {
         StartGame();
         LineXGrid[] cells = Line(Starts()[0]);

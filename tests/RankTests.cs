@@ -40,7 +40,7 @@ public class RankTests : GameTest
     }
 
     [Fact]
-    public void J8_RankListShowsTheBestTwentyBestFirstOrSaysItIsEmpty()
+    public void RankListShowsTheBestTwentyBestFirstOrSaysItIsEmpty()
     {
         StartRankServer();
         Do("click RankViewButton");
@@ -59,7 +59,7 @@ public class RankTests : GameTest
     }
 
     [Fact]
-    public void J9_NewTopScoreIsUploadedUnderANameOfTwoOrMore()
+    public void NewTopScoreIsUploadedUnderANameOfTwoOrMore()
     {
         StartRankServer();
         PlayerPrefs.SetString("myName", "Bob");
@@ -101,7 +101,7 @@ public class RankTests : GameTest
     }
 
     [Fact]
-    public void J13_HttpApiSendsGetAndJsonPostAndHandsOnAFailure()
+    public void HttpApiSendsGetAndJsonPostAndHandsOnAFailure()
     {
         int port = FreePort();
         server = new HttpListener();
